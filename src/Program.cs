@@ -24,10 +24,11 @@ namespace Crm4ScriptExtractor
             catch (Exception e)
             {
                 // Errors from reading the XML or writing the output are printed here, not
-                // rethrown, and Main then returns normally.
+                // rethrown, and Main then returns with exit code 3.
                 Console.WriteLine("Error occurred");
                 Console.WriteLine(e.Message);
                 Console.WriteLine(e.StackTrace);
+                System.Environment.ExitCode = 3;
             }
         }
 

@@ -52,7 +52,7 @@ namespace Crm4ScriptExtractor.Tests
                 var workbookPart = document.WorkbookPart;
                 Assert.Equal("スクリプト一覧", workbookPart.Workbook.Descendants<Sheet>().Single().Name.Value);
                 var rows = workbookPart.WorksheetParts.Single().Worksheet.Descendants<Row>().ToList();
-                Assert.Equal(5, rows.Count);
+                Assert.Equal(6, rows.Count);
                 Assert.Equal(new[] { "エンティティ論理名", "エンティティ名", "属性論理名", "属性名", "イベント", "スクリプト" },
                     rows[0].Elements<Cell>().Select(cell => cell.CellValue.Text));
                 Assert.All(rows[0].Elements<Cell>(), cell => Assert.Equal(1u, cell.StyleIndex.Value));
@@ -63,7 +63,7 @@ namespace Crm4ScriptExtractor.Tests
 
         // Also checks the rules the rows rest on: only active, non-application handlers, event
         // names in any case, field names from the attributes (PhysicalName in any case) or else
-        // the relationships, and document order.
+        // the relationships, or else an empty display name, and document order.
         [Fact]
         public void CsvOutputHasHeadingsAndOneQuotedRecordPerScript()
         {
@@ -77,6 +77,7 @@ namespace Crm4ScriptExtractor.Tests
                 save();"
                 "account","取引先企業","new_rank","ランク","OnChange","rank();"
                 "account","取引先企業","parentaccountid","親取引先企業","OnChange","parent();"
+                "account","取引先企業","new_note","","OnChange","note();"
 
                 """;
             Assert.Equal(expected.Replace("\r\n", "\n"), File.ReadAllText(path, Encoding.UTF8).Replace("\r\n", "\n"));

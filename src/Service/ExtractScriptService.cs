@@ -27,7 +27,7 @@ namespace Crm4ScriptExtractor.Service
           RowDataModelCollection models = new RowDataModelCollection();
           
           // Used only when a changed field is not declared on the entity. It is null if the
-          // document has no such element.
+          // document has no such element, and the lookup is then skipped.
           XmlNode relationships = doc.SelectSingleNode("/ImportExportXml/EntityRelationships");
           
           foreach (XmlNode entity in doc.SelectNodes("/ImportExportXml/Entities/Entity"))
@@ -64,14 +64,15 @@ namespace Crm4ScriptExtractor.Service
                 
                 // Fields not declared as attributes are looked up among relationships whose
                 // referencing entity is this entity.
-                if (fieldNode == null) { 
+                if (fieldNode == null && relationships != null) { 
                   searchPathField = String.Format("EntityRelationship/field[@name = '{0}' and ../ReferencingEntityName = '{1}']", fieldName, entityLogicalName);
                   fieldNode = relationships.SelectSingleNode(searchPathField);
                 }
                 
-                // Only the first displayname's description is used as the field's display name.
-                XmlNode fieldDispNode = fieldNode.SelectSingleNode("displaynames/displayname");
-                string fieldDispName = fieldDispNode.Attributes["description"].Value;
+                // Only the first displayname's description is used as the field's display name. A
+                // field found in neither place keeps its row with an empty display name.
+                XmlNode fieldDispNode = fieldNode?.SelectSingleNode("displaynames/displayname");
+                string fieldDispName = fieldNode == null ? "" : fieldDispNode.Attributes["description"].Value;
                 
                 models.AddOnChange (entityLogicalName, entityDispName, fieldName, fieldDispName, script);
               }
